@@ -1,0 +1,10 @@
+public enum CardType
+{
+    Attack,
+    Dodge,
+    Parry,
+    Block,
+    Feint,
+    AllIn,
+    SecondWind
+}

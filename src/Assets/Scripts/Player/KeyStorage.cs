@@ -1,0 +1,4 @@
+public static class KeyStorage
+{
+    public static bool HasKey { get; set; }
+}

@@ -1,0 +1,5 @@
+public enum SkillCategory
+{
+    Active,
+    Passive
+}
