@@ -19,7 +19,7 @@ public class BattleEffectHandler
     {
         int total = 0;
         foreach (var e in _effects)
-            if (e.Type == BattleEffectType.Defence)
+            if (e.Type == BattleEffectType.BonusDefence)
                 total += (int)e.Value;
         return total;
     }

@@ -1,5 +1,0 @@
-public enum SkillCategory
-{
-    Active,
-    Passive
-}

@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.Timeline.ClipCaps and ITimelineClipAsset, written for this project: headless, not Unity.
+using System;
+
+namespace UnityEngine.Timeline
+{
+    /// <summary>What a clip supports in the timeline editor.</summary>
+    [Flags]
+    public enum ClipCaps
+    {
+        None = 0,
+        Looping = 1 << 0,
+        Extrapolation = 1 << 1,
+        ClipIn = 1 << 2,
+        SpeedMultiplier = 1 << 3,
+        Blending = 1 << 4,
+        All = Looping | Extrapolation | ClipIn | SpeedMultiplier | Blending
+    }
+
+    public interface ITimelineClipAsset
+    {
+        ClipCaps clipCaps { get; }
+    }
+}
