@@ -64,8 +64,7 @@ public class CommandReader
                 case "slider":
                     Slider slider = Find(string.Join(" ", words.Skip(1).SkipLast(1)))?.GetComponent<Slider>();
                     if (slider == null) _output.WriteLine($"no slider named {words[1]}");
-                    else slider.value = Number(words[^1]);
-                    Engine.Frame();
+                    Engine.Frame(() => { if (slider != null) slider.value = Number(words[^1]); });
                     break;
                 case "wait": Run(Number(words[1])); break;
                 case "show": Show(); break;
@@ -104,8 +103,7 @@ public class CommandReader
     {
         GameObject go = Find(name);
         if (go == null) _output.WriteLine($"no object named {name}");
-        else send(go, new PointerEventData());
-        Engine.Frame();
+        Engine.Frame(() => send(go, new PointerEventData()));
     }
 
     /// <summary>An active object by name (NAME#N for the Nth of that name), else an inactive one.</summary>
@@ -150,7 +148,7 @@ public class CommandReader
             {
                 string label = string.Join(" | ", Tree(go.transform).Where(g => g.activeInHierarchy).Select(g => g.GetComponent<TMP_Text>())
                     .Where(t => t != null && t.text.Length > 0).Select(t => t.text));
-                _output.WriteLine($"button {address} [{label}]{(Pressable(button) ? "" : " (cannot be pressed)")}");
+                _output.WriteLine($"button {address} [{label}]{(button.IsInteractable() ? "" : " (cannot be pressed)")}");
             }
             else if (slider != null)
             {
@@ -169,17 +167,6 @@ public class CommandReader
         {
             CanvasGroup group = t.GetComponent<CanvasGroup>();
             if (group != null && group.alpha <= 0.01f) return false;
-        }
-        return true;
-    }
-
-    private static bool Pressable(Button button)
-    {
-        if (!button.interactable) return false;
-        for (Transform t = button.transform; t != null; t = t.parent)
-        {
-            CanvasGroup group = t.GetComponent<CanvasGroup>();
-            if (group != null && (!group.interactable || !group.blocksRaycasts)) return false;
         }
         return true;
     }

@@ -44,7 +44,7 @@ internal static class DungeonScene
 
         ChainInteractable chains = Chains();
 
-        BattleZone goblinZone = Zone("GoblinZone", 30f, 6f, Enemy<EnemyBattleEntity>("Goblin", 33f, GameAssets.GoblinDagger,
+        BattleZone goblinZone = Zone("GoblinZone", 30f, 10f, Enemy<EnemyBattleEntity>("Goblin", 33f, GameAssets.GoblinDagger,
             GameAssets.GoblinDefault, GameAssets.GoblinBattle));
 
         AmbientMusicManager ambient = Build.Add<AmbientMusicManager>(Build.Obj("AmbientMusic"), ("clip", GameAssets.Clip("ambient_cave", 60f)));

@@ -71,7 +71,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!ownType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     object value = CopyValue(f.GetValue(from), map);
                     if (value != Keep) f.SetValue(to, value);
@@ -102,7 +102,7 @@ namespace UnityEngine
             Type vt = value.GetType();
             if (vt.IsValueType) return value;
             if (vt.Namespace == "UnityEngine.Events") return Activator.CreateInstance(vt, true);
-            if (vt.IsSerializable)
+            if (vt.IsDefined(typeof(SerializableAttribute), false))
             {
                 object copy = Activator.CreateInstance(vt, true);
                 CopyFields(value, copy, map);

@@ -91,8 +91,11 @@ namespace UnityEngine
 
         // ---- Frame -------------------------------------------------------------------
 
-        /// <summary>Runs one frame: Start, Update, physics triggers, coroutines, LateUpdate, end of frame.</summary>
-        public static void Frame()
+        /// <summary>
+        /// Runs one frame: Start, the input (pointer events the host sends, as the event system would after Start),
+        /// Update, physics triggers, coroutines, LateUpdate, end of frame.
+        /// </summary>
+        public static void Frame(Action input = null)
         {
             Time.Advance(FrameTime);
 
@@ -103,6 +106,7 @@ namespace UnityEngine
                 Messages.Send(b, "Start");
             }
 
+            input?.Invoke();
             Send("Update");
             Physics.StepTriggers();
             Coroutines.ResumeFrame();

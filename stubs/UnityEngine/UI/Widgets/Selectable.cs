@@ -10,7 +10,7 @@ namespace UnityEngine.UI
         [field: SerializeField] public bool interactable { get; set; } = true;
 
         /// <summary>Active and enabled, interactable, and no CanvasGroup on it or above forbids interaction.</summary>
-        protected bool IsInteractable() => isActiveAndEnabled && interactable && CanvasGroup.AllowsInteraction(gameObject);
+        public bool IsInteractable() => isActiveAndEnabled && interactable && CanvasGroup.AllowsInteraction(gameObject);
     }
 
     public class Button : Selectable, IPointerClickHandler
