@@ -64,4 +64,24 @@ public abstract class GameTest : IDisposable
         for (int i = 0; i < 1800 && battle.IsBattleActive && ui.phaseLabel.text != "Выберите 3 карты" && !Find<WeaponUpgradePanel>(); i++)
             Engine.Frame();
     }
+
+    /// <summary>Runs frames one at a time for up to that long; true as soon as the condition holds.</summary>
+    protected bool Within(float seconds, Func<bool> condition)
+    {
+        for (float t = 0f; t < seconds; t += Engine.FrameTime)
+        {
+            Play("wait 0");
+            if (condition()) return true;
+        }
+        return false;
+    }
+
+    /// <summary>Walks into the goblin's zone, plays rounds until it falls, then picks and confirms the first upgrade.</summary>
+    protected void BeatGoblin()
+    {
+        WalkTo(30f);
+        EnemyBattleEntity goblin = Named<EnemyBattleEntity>("Goblin");
+        for (int round = 0; round < 6 && goblin.IsAlive; round++) PlayRound(1, 2, 5);
+        Play("wait 0.5\nclick Upgrade1\nclick Upgrade1\nwait 0.5");
+    }
 }

@@ -103,7 +103,7 @@ public class BattleEntity : MonoBehaviour
 
     public void TakeDamage(int rawAmount, BattleEntity source = null)
     {
-        int fromBase = EffectiveDefence;
+        int fromBase = BaseDefence;
         int fromEffects = Effects.GetBonusDefence();
         float ampMul = Effects.GetDamageAmplify();
 
