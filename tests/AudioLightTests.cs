@@ -44,7 +44,13 @@ public class AudioLightTests : GameTest
         Play("wait 3");
         Assert.Equal(1f, ambient.volume);
         Assert.Equal(new[] { "ambient_cave" }, Sounding("AmbientMusic"));
-        Assert.True(Within(45f, () => ambient.volume < 0.5f), "the ambience never faded out");
+        float last = ambient.volume;
+        Assert.True(Within(45f, () =>
+        {
+            bool fading = ambient.volume < last && ambient.volume is > 0.3f and < 0.7f;
+            last = ambient.volume;
+            return fading;
+        }), "the ambience never faded out");
 
         Light torch = Named<Light>("Torch"), brazier = Named<Light>("Brazier");
         Moves(OverASecond(() => torch.intensity), 1.5f, 2f);

@@ -69,9 +69,10 @@ public class BattleUiTests : GameTest
 
         DragonBattleEntity dragon = Named<DragonBattleEntity>("Dragon");
         ParticleSystem fire = dragon.GetComponent<DragonEffectsEmitter>().fire;
+        AudioSource roar = dragon.GetComponent<AudioSource>();
         WalkTo(42f);
         Play("wait 1\nclick Card(Clone)\nclick Card(Clone)#2\nclick Card(Clone)#5\nclick Confirm");
-        Assert.True(Within(10f, () => fire.isPlaying), "the dragon never breathed fire");
+        Assert.True(Within(10f, () => fire.isPlaying && roar.Sounding.Any(c => c.name == "dragon_fire")), "the dragon never breathed fire");
         Assert.True(Within(20f, () => !Player.IsAlive && !Find<BattleManager>().IsBattleActive));
         int wounded = dragon.currentHP;
         Assert.InRange(wounded, 1, dragon.EffectiveMaxHP - 1);

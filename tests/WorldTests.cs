@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -30,7 +31,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void ChestShowsItsHintInRangeAndEOpensASkillThatTakeEquipsAfterAReplace()
+    public void ChestShowsItsHintInRangeEOpensItReplaceDrawsEachSkillOnceAndTakeEquipsTheLast()
     {
         StartNewGame();
         Assert.DoesNotContain("ChestHint", Play("show"));
@@ -39,13 +40,19 @@ public class WorldTests : GameTest
 
         Play("key e\nwait 1.5");
         ChestSkillCardView card = Find<ChestSkillCardView>();
-        string first = card.skillNameText.text;
-        Play("click Replace\nwait 1");
-        string second = card.skillNameText.text;
-        Assert.NotEqual(first, second);
+        var drawn = new List<string> { card.skillNameText.text };
+        for (int i = 1; i < GameAssets.AllSkills.Length; i++)
+        {
+            Play("click Replace\nwait 1");
+            drawn.Add(card.skillNameText.text);
+        }
+        Assert.Equal(GameAssets.AllSkills.Select(s => s.skillName).OrderBy(n => n), drawn.OrderBy(n => n));
+        string screen = Play("show");
+        Assert.Contains("text NoMoreLabel: Других навыков больше нет", screen);
+        Assert.Contains("button Replace [Заменить] (cannot be pressed)", screen);
 
         Play("click Take\nwait 0.5");
-        Assert.Equal(new[] { second }, Player.skillLoadout.GetAll().Select(s => s.skillName));
+        Assert.Equal(new[] { drawn[^1] }, Player.skillLoadout.GetAll().Select(s => s.skillName));
         Assert.DoesNotContain("button Take", Play("show"));
     }
 
