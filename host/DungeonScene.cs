@@ -73,7 +73,7 @@ internal static class DungeonScene
 
         // ---- UI ----
         Transform canvas = MenuScenes.Canvas("Canvas");
-        BattleUI battleUI = BattleHud(canvas, out GameObject battleRoot);
+        GameObject battleRoot = BattleHud(canvas);
         Panels(canvas, player, swordModel, axeModel);
 
         // ---- Systems ----
@@ -179,9 +179,10 @@ internal static class DungeonScene
             ("director", director), ("togglesOnTrigger", new[] { toggle }), ("shakeDelay", 1.5f));
     }
 
-    private static BattleUI BattleHud(Transform canvas, out GameObject root)
+    /// <summary>The battle HUD root with the hand, and the BattleUI beside it; returns the root.</summary>
+    private static GameObject BattleHud(Transform canvas)
     {
-        root = Build.Ui("BattleHUD", canvas).gameObject;
+        GameObject root = Build.Ui("BattleHUD", canvas).gameObject;
         RectTransform hotbar = Build.Ui("Hotbar", root.transform, -400f, -420f, 900f, 180f);
         hotbar.gameObject.AddComponent<HotbarAnimator>();
         Build.Add<HorizontalLayoutGroup>(hotbar.gameObject, ("spacing", 10f));
@@ -197,7 +198,7 @@ internal static class DungeonScene
             slots[i] = new CardStepSlot { cardIcon = slot.gameObject.AddComponent<Image>(), cardNameLabel = Build.Text("Name", slot, ""), highlightObject = highlight };
         }
         RectTransform result = Build.Ui("ResultPanel", ui, 0f, 200f, 400f, 100f);
-        return Build.Add<BattleUI>(ui.gameObject,
+        Build.Add<BattleUI>(ui.gameObject,
             ("playerHPBar", Build.Slider("PlayerHP", ui, -700f, 450f)), ("playerStaminaBar", Build.Slider("PlayerStamina", ui, -700f, 400f)),
             ("enemyHPBar", Build.Slider("EnemyHP", ui, 700f, 450f)), ("enemyStaminaBar", Build.Slider("EnemyStamina", ui, 700f, 400f)),
             ("playerHPText", Build.Text("PlayerHPText", ui, "", -550f, 450f)), ("playerStaminaText", Build.Text("PlayerStaminaText", ui, "", -550f, 400f)),
@@ -206,6 +207,7 @@ internal static class DungeonScene
             ("stepSlots", slots), ("cardHandView", hand),
             ("confirmButton", Build.Button("Confirm", ui, "Подтвердить", 650f, -420f)), ("inventoryButton", Build.Button("Inventory", ui, "Инвентарь", -800f, -420f)),
             ("resultPanel", result.gameObject), ("resultLabel", Build.Text("ResultLabel", result, "")));
+        return root;
     }
 
     private static GameObject CardPrefab()

@@ -67,11 +67,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => _bools[name] = value;
 
-        public bool GetBool(string name) => _bools.TryGetValue(name, out bool value) && value;
-
         public void SetFloat(string name, float value) => _floats[name] = value;
-
-        public float GetFloat(string name) => _floats.TryGetValue(name, out float value) ? value : 0f;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

@@ -32,8 +32,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor

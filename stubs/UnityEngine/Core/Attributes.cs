@@ -67,7 +67,6 @@ namespace UnityEngine
 
     public enum FindObjectsSortMode
     {
-        None,
-        InstanceID
+        None
     }
 }

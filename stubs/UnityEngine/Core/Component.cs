@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
 
-        public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
-
         public bool TryGetComponent<T>(out T component) => gameObjectRef.TryGetComponent(out component);
 
         public T GetComponentInChildren<T>() => transform.FindInChildren<T>();
@@ -39,8 +37,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public void SendMessage(string methodName) => gameObjectRef.SendMessage(methodName);
     }
 
     public class Behaviour : Component

@@ -11,11 +11,7 @@ namespace UnityEngine
 
         public static void Log(object message) => Write("", message);
 
-        public static void Log(object message, Object context) => Write("", message);
-
         public static void LogWarning(object message) => Write("[warning] ", message);
-
-        public static void LogWarning(object message, Object context) => Write("[warning] ", message);
 
         public static void LogError(object message) => Write("[error] ", message);
 

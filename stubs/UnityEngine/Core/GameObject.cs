@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         public GameObject(string name, params Type[] components) : this(name, false)
@@ -34,8 +32,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => _activeSelf;
 
@@ -101,8 +97,6 @@ namespace UnityEngine
             component = GetComponent<T>();
             return component != null;
         }
-
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
 
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
 

@@ -36,8 +36,6 @@ namespace UnityEngine
 
         public override string ToString() => $"{name} ({GetType().Name})";
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, null, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>

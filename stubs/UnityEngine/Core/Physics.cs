@@ -8,15 +8,12 @@ namespace UnityEngine
     public enum QueryTriggerInteraction
     {
         UseGlobal,
-        Ignore,
-        Collide
+        Ignore
     }
 
     public enum CollisionFlags
     {
         None = 0,
-        Sides = 1,
-        Above = 2,
         Below = 4
     }
 
@@ -32,9 +29,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public abstract class Collider : Component
@@ -69,21 +64,6 @@ namespace UnityEngine
                 Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x),
                 Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
                 Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
-            min = mid - half;
-            max = mid + half;
-        }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-
-        internal override void GetBounds(out Vector3 min, out Vector3 max)
-        {
-            Vector3 mid = transform.TransformPoint(center);
-            Vector3 s = transform.lossyScale;
-            var half = Vector3.one * (radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))));
             min = mid - half;
             max = mid + half;
         }
@@ -179,7 +159,7 @@ namespace UnityEngine
                 if (SlabTest(origin, dir, min, max, out float t) && t <= best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + dir * t };
+                    hitInfo = new RaycastHit { collider = c, distance = t };
                 }
             }
             return hitInfo.collider != null;

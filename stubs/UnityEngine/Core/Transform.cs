@@ -82,8 +82,6 @@ namespace UnityEngine
             if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir);
         }
 
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
-
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == _parent) return;

@@ -1,70 +1,40 @@
 // Stand-in for UnityEngine.AnimationCurve, written for this project: a headless replacement, not Unity.
-using System;
+// Holds the two keys EaseInOut makes (sorted by time, flat tangents).
 
 namespace UnityEngine
 {
     public class AnimationCurve
     {
-        private Keyframe[] _keys;
+        private readonly float _time0, _value0, _time1, _value1;
 
-        public AnimationCurve()
+        private AnimationCurve(float time0, float value0, float time1, float value1)
         {
-            _keys = new Keyframe[0];
+            _time0 = time0;
+            _value0 = value0;
+            _time1 = time1;
+            _value1 = value1;
         }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys;
-        }
-
-        // Copies in and out, sorted by time.
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])_keys.Clone();
-            set
-            {
-                _keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(_keys, (p, q) => p.time.CompareTo(q.time));
-            }
-        }
-
-        public int length => _keys.Length;
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+            return timeStart.CompareTo(timeEnd) > 0
+                ? new AnimationCurve(timeEnd, valueEnd, timeStart, valueStart)
+                : new AnimationCurve(timeStart, valueStart, timeEnd, valueEnd);
         }
 
-        // Cubic Hermite between neighbouring keys; clamped to the first/last key outside their range.
+        // Cubic Hermite between the keys; clamped to the first/last key outside their range.
         public float Evaluate(float time)
         {
-            int n = _keys.Length;
-            if (n == 0)
+            if (time <= _time0)
             {
-                return 0f;
+                return _value0;
             }
-            if (time <= _keys[0].time)
+            if (time >= _time1)
             {
-                return _keys[0].value;
+                return _value1;
             }
-            if (time >= _keys[n - 1].time)
-            {
-                return _keys[n - 1].value;
-            }
-            int i = 1;
-            while (_keys[i].time < time)
-            {
-                i++;
-            }
-            Keyframe k0 = _keys[i - 1], k1 = _keys[i];
-            float dt = k1.time - k0.time;
-            if (dt <= 0f)
-            {
-                return k1.value;
-            }
-            float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
-            return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * dt * k0.outTangent
-                + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * dt * k1.inTangent;
+            float s = (time - _time0) / (_time1 - _time0), s2 = s * s, s3 = s2 * s;
+            return (2f * s3 - 3f * s2 + 1f) * _value0 + (-2f * s3 + 3f * s2) * _value1;
         }
     }
 }

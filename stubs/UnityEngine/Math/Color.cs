@@ -24,27 +24,16 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color yellow => new Color(1f, 0.92f, 0.016f, 1f);
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);
             return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         }
-
-        public static bool operator ==(Color x, Color y)
-        {
-            float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
-            return dr * dr + dg * dg + db * db + da * da < 1e-10f;
-        }
-
-        public static bool operator !=(Color x, Color y) => !(x == y);
 
         public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
         public override bool Equals(object obj) => obj is Color c && Equals(c);

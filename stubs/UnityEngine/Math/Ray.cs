@@ -5,24 +5,16 @@ namespace UnityEngine
 {
     public struct Ray
     {
-        private Vector3 _direction;
-
         public Ray(Vector3 origin, Vector3 direction)
         {
             this.origin = origin;
-            _direction = direction.normalized;
+            this.direction = direction.normalized;
         }
 
-        public Vector3 origin { get; set; }
+        public Vector3 origin { get; }
 
-        public Vector3 direction
-        {
-            get => _direction;
-            set => _direction = value.normalized;
-        }
+        public Vector3 direction { get; }
 
-        public Vector3 GetPoint(float distance) => origin + _direction * distance;
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", origin, _direction);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", origin, direction);
     }
 }

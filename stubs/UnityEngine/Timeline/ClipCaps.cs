@@ -7,13 +7,10 @@ namespace UnityEngine.Timeline
     [Flags]
     public enum ClipCaps
     {
-        None = 0,
-        Looping = 1 << 0,
         Extrapolation = 1 << 1,
         ClipIn = 1 << 2,
         SpeedMultiplier = 1 << 3,
-        Blending = 1 << 4,
-        All = Looping | Extrapolation | ClipIn | SpeedMultiplier | Blending
+        Blending = 1 << 4
     }
 
     public interface ITimelineClipAsset

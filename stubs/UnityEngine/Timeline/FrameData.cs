@@ -3,12 +3,5 @@ namespace UnityEngine.Playables
 {
     public struct FrameData
     {
-        internal FrameData(float deltaTime)
-        {
-            this.deltaTime = deltaTime;
-        }
-
-        /// <summary>Seconds the graph advanced this frame.</summary>
-        public float deltaTime { get; }
     }
 }

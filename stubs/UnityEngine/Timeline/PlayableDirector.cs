@@ -85,7 +85,7 @@ namespace UnityEngine.Playables
             _time += deltaTime;
             bool finished = _time >= end;
             if (finished) _time = end;
-            if (Evaluate(new FrameData(deltaTime)) && finished) Finish(true);
+            if (Evaluate(new FrameData()) && finished) Finish(true);
         }
 
         private void OnDestroy()

@@ -6,9 +6,7 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
         HideInHierarchy = 1,
-        HideInInspector = 2,
         DontSaveInEditor = 4,
         NotEditable = 8,
         DontSaveInBuild = 16,

@@ -20,9 +20,6 @@ namespace UnityEngine
 
         public void SetFloat(int nameID, float value) => _floats[nameID] = value;
 
-        /// <summary>The color set for the property, or clear black when none was set.</summary>
-        public Color GetColor(int nameID) => _colors.TryGetValue(nameID, out Color value) ? value : new Color(0f, 0f, 0f, 0f);
-
         /// <summary>The float set for the property, or 0 when none was set.</summary>
         public float GetFloat(int nameID) => _floats.TryGetValue(nameID, out float value) ? value : 0f;
     }

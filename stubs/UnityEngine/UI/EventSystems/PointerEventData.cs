@@ -3,16 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        /// <summary>Screen position of the pointer.</summary>
-        public Vector2 position;
-
-        public PointerEventData()
-        {
-        }
-
-        public PointerEventData(Vector2 position)
-        {
-            this.position = position;
-        }
     }
 }
