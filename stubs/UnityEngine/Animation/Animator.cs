@@ -46,7 +46,7 @@ namespace UnityEngine
                     hash *= 16777619;
                 }
                 int id = (int)hash;
-                lock (HashNames) HashNames[id] = name;
+                HashNames[id] = name;
                 return id;
             }
         }
@@ -60,9 +60,7 @@ namespace UnityEngine
 
         public void SetTrigger(int id)
         {
-            string name;
-            lock (HashNames) HashNames.TryGetValue(id, out name);
-            if (name != null) SetTrigger(name);
+            if (HashNames.TryGetValue(id, out string name)) SetTrigger(name);
         }
 
         public void SetBool(string name, bool value) => _bools[name] = value;

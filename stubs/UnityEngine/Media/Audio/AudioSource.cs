@@ -9,7 +9,6 @@ namespace UnityEngine
         private sealed class OneShot
         {
             public AudioClip clip;
-            public float volumeScale;
             public float remaining;
         }
 
@@ -63,7 +62,7 @@ namespace UnityEngine
                 Debug.LogWarning("[AudioSource] PlayOneShot was called with a null AudioClip.");
                 return;
             }
-            OneShots.Add(new OneShot { clip = clip, volumeScale = volumeScale, remaining = clip.length });
+            OneShots.Add(new OneShot { clip = clip, remaining = clip.length });
         }
 
         // A source with playOnAwake starts its clip whenever it becomes enabled, and falls silent when disabled.
