@@ -16,6 +16,14 @@ public class BattleTests : GameTest
         Assert.Contains("text RoundLabel: Раунд 1", screen);
         Assert.Contains("button Confirm [Подтвердить] (cannot be pressed)", screen);
 
+        // a reaction queued behind another keeps the entity busy until it has played too
+        BattleAnimationSignal signal = Player.GetAnimationSignal();
+        Player.PlayReactiveAnimation("Hit");
+        Player.PlayReactiveAnimation("Hit");
+        Play("wait 0.5");
+        Assert.False(signal.IsIdle);
+        Assert.True(Within(1f, () => signal.IsIdle));
+
         for (int round = 0; round < 6 && goblin.IsAlive; round++) PlayRound(1, 2, 5);
 
         Assert.False(goblin.IsAlive);

@@ -59,7 +59,8 @@ public class SaveTests : GameTest
         Assert.InRange(dragonHP, 1, 399);
 
         Assert.Contains("button SkillChoice(Clone)", Play("wait 2.5\nshow"));
-        Assert.Contains("button Axe [Топор]", Play("click SkillChoice(Clone)\nclick InheritConfirm\nwait 1\nshow"));
+        Assert.Contains("button InheritConfirm [Подтвердить] (cannot be pressed)", Play("click SkillChoice(Clone)\nclick InheritConfirm\nwait 0.2\nshow"));
+        Assert.Contains("button Axe [Топор]", Play("wait 0.8\nshow"));
         Play("click Axe\nclick Enter\nwait 1");
 
         Assert.NotNull(Named<BattleZone>("GoblinZone"));

@@ -183,7 +183,8 @@ public class CardView : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
     private IEnumerator SlideOutRoutine(float offsetY, float duration)
     {
-        var cg      = GetComponent<CanvasGroup>() ?? gameObject.AddComponent<CanvasGroup>();
+        var cg      = GetComponent<CanvasGroup>();
+        if (cg == null) cg = gameObject.AddComponent<CanvasGroup>();
         var from    = _rt.anchoredPosition;
         var to      = from + Vector2.down * offsetY;
         float startAlpha = cg.alpha;
@@ -242,7 +243,8 @@ public class CardView : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
         if (_button) _button.interactable = canInteract;
 
-        var cg = GetComponent<CanvasGroup>() ?? gameObject.AddComponent<CanvasGroup>();
+        var cg = GetComponent<CanvasGroup>();
+        if (cg == null) cg = gameObject.AddComponent<CanvasGroup>();
         cg.alpha = canInteract ? 1f : 0.45f;
     }
 

@@ -77,7 +77,8 @@ public class HotbarAnimator : MonoBehaviour
 
     private static CanvasGroup GetOrAddCanvasGroup(RectTransform rt)
     {
-        return rt.GetComponent<CanvasGroup>() ?? rt.gameObject.AddComponent<CanvasGroup>();
+        CanvasGroup group = rt.GetComponent<CanvasGroup>();
+        return group != null ? group : rt.gameObject.AddComponent<CanvasGroup>();
     }
 
     private static float EaseOutBack(float t)

@@ -94,6 +94,8 @@ public class InheritanceMenuUI : MonoBehaviour
 
     private IEnumerator HideAndStart()
     {
+        confirmButton.interactable = false;
+
         WeaponSelectMenuUI weaponSelect =
             ServiceLocator.Instance.GetService<WeaponSelectMenuUI>();
 

@@ -68,7 +68,8 @@ public class InheritanceSkillCard : MonoBehaviour
         if (selectedOverlay)
             selectedOverlay.SetActive(isSelected);
 
-        CanvasGroup group = GetComponent<CanvasGroup>() ?? gameObject.AddComponent<CanvasGroup>();
+        CanvasGroup group = GetComponent<CanvasGroup>();
+        if (group == null) group = gameObject.AddComponent<CanvasGroup>();
         group.alpha = canSelect ? 1f : 0.45f;
 
         if (_button)

@@ -23,6 +23,7 @@ public class BattleAnimationSignal : MonoBehaviour
         _busy = false;
         if (_pending.Count > 0)
         {
+            _busy = true;
             string next = _pending.Dequeue();
             _animator?.SetTrigger(next);
         }

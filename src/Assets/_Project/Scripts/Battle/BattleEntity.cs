@@ -62,13 +62,13 @@ public class BattleEntity : MonoBehaviour
     protected virtual void Awake()
     {
         _animator = GetComponentInChildren<Animator>();
-        _animSignal = _animator != null
-            ? _animator.GetComponent<BattleAnimationSignal>()
-              ?? _animator.gameObject.AddComponent<BattleAnimationSignal>()
-            : null;
+        _animSignal = _animator != null ? _animator.GetComponent<BattleAnimationSignal>() : null;
+        if (_animator != null && _animSignal == null)
+            _animSignal = _animator.gameObject.AddComponent<BattleAnimationSignal>();
 
-        _passiveHandler = GetComponent<PassiveSkillHandler>()
-            ?? gameObject.AddComponent<PassiveSkillHandler>();
+        _passiveHandler = GetComponent<PassiveSkillHandler>();
+        if (_passiveHandler == null)
+            _passiveHandler = gameObject.AddComponent<PassiveSkillHandler>();
 
         currentHP = BaseMaxHP;
         currentStamina = BaseMaxStamina;
