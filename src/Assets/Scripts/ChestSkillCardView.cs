@@ -60,10 +60,10 @@ public class ChestSkillCardView : MonoBehaviour
             tooltipTrigger.Description = skill.description;
         }
 
-        yield return DropAnimation();
+        yield return RiseAnimation();
     }
 
-    private IEnumerator DropAnimation()
+    private IEnumerator RiseAnimation()
     {
         // --- Начальное состояние (карта уже под архивом, блюр всё скрывает) ---
         _rect.anchoredPosition     = _finalPos + new Vector2(0f, -startOffsetY);

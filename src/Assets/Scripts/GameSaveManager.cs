@@ -125,12 +125,12 @@ public class GameSaveManager : MonoBehaviour
         }
 
         // Экипированные навыки
-        List<string> equstedNames = new List<string>();
+        List<string> equippedNames = new List<string>();
         foreach (SkillData skill in player.skillLoadout.GetAll())
         {
-            equstedNames.Add(skill.name);
+            equippedNames.Add(skill.name);
         }
-        data.equippedSkillNames = equstedNames.ToArray();
+        data.equippedSkillNames = equippedNames.ToArray();
 
         // Унаследованные навыки (полный список, чтобы при загрузке их можно было вернуть в хранилище)
         List<string> aliveNames = new List<string>();

@@ -51,7 +51,7 @@ public class TransformTweenMixerBehaviour : PlayableBehaviour
         Vector3 sumPos = Vector3.zero;
         Vector4 sumRotVec = Vector4.zero; // накапливаем компоненты кватерниона для блендинга
         Vector3 sumScale = Vector3.zero;
-        float _weightPos = 0f;
+        float posWeight = 0f;
         float rotWeight = 0f; // отдельный вес ротации — защита от деления на ноль
         float scaleWeight = 0f;
 
@@ -66,7 +66,7 @@ public class TransformTweenMixerBehaviour : PlayableBehaviour
             if (input.tweenPosition)
             {
                 sumPos += input.outPosition * w;
-                _weightPos += w;
+                posWeight += w;
             }
 
             if (input.tweenRotation)
@@ -90,7 +90,7 @@ public class TransformTweenMixerBehaviour : PlayableBehaviour
             }
         }
 
-        _binding.localPosition = _weightPos > 0f ? sumPos / _weightPos : _originalPosition;
+        _binding.localPosition = posWeight > 0f ? sumPos / posWeight : _originalPosition;
         if (rotWeight > 0f)
         {
             _binding.localRotation = new Quaternion(

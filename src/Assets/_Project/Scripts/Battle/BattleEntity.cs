@@ -140,8 +140,8 @@ public class BattleEntity : MonoBehaviour
     public void RegenStamina()
     {
         float divisor = Effects.GetStaminaRegenDivisor();
-        int base_ = Mathf.Max(1, Mathf.RoundToInt((float)EffectiveStaminaRegen / divisor));
-        currentStamina = Mathf.Min(EffectiveMaxStamina, currentStamina + base_);
+        int regen = Mathf.Max(1, Mathf.RoundToInt((float)EffectiveStaminaRegen / divisor));
+        currentStamina = Mathf.Min(EffectiveMaxStamina, currentStamina + regen);
         OnStaminaChanged();
     }
 
