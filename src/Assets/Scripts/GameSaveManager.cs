@@ -296,9 +296,7 @@ public class GameSaveManager : MonoBehaviour
 
         // Статус ключа
         KeyStorage.HasKey = data.chestKeyCollected;
-        ChestKeyInteractable[] keyChests = GetKeyChests();
-
-        foreach (ChestKeyInteractable chestKey in keyChests)
+        foreach (ChestKeyInteractable chestKey in GetKeyChests())
         {
             if (chestKey != null && data.chestKeyCollected)
             {

@@ -91,7 +91,7 @@ public class BattleUI : MonoBehaviour
         var safeMax = Mathf.Max(max, 0);
         var safeCur = Mathf.Clamp(cur, 0, safeMax);
         SetSlider(slider, safeCur, safeMax);
-        if (label) label.SetText("{0}", (float)safeCur);
+        if (label) label.SetText("{0}", safeCur);
     }
 
     public void ShowRoundNumber(int n)

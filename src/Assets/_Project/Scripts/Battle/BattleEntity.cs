@@ -140,7 +140,7 @@ public class BattleEntity : MonoBehaviour
     public void RegenStamina()
     {
         float divisor = Effects.GetStaminaRegenDivisor();
-        int regen = Mathf.Max(1, Mathf.RoundToInt((float)EffectiveStaminaRegen / divisor));
+        int regen = Mathf.Max(1, Mathf.RoundToInt(EffectiveStaminaRegen / divisor));
         currentStamina = Mathf.Min(EffectiveMaxStamina, currentStamina + regen);
         OnStaminaChanged();
     }
