@@ -1,12 +1,10 @@
 public enum PassiveEffectType
 {
-    // 기존
     DamageBoost,
     DefenceBoost,
     StaminaBoost,
     StaminaRegenBoost,
 
-    // 신규
     HPBoost,
     StaminaCostReduce,
 
