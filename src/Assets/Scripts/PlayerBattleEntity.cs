@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerBattleEntity : BattleEntity
 {
-    private const int MaxSelectedCards = 3;
+    public const int MaxSelectedCards = 3;
 
     public event Action<List<CardInstance>> OnHandChanged;
     public event Action<List<CardInstance>> OnSelectionChanged;

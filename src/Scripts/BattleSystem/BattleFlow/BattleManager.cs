@@ -142,7 +142,7 @@ public class BattleManager : MonoBehaviour
             _bus.Raise(new RoundStartEvent { Round = round });
 
             playerEntity.DrawHand();
-            enemy.PlanRound(stepCount: 3);
+            enemy.PlanRound(stepCount: PlayerBattleEntity.MaxSelectedCards);
 
             Cursor.visible = true;
             Cursor.lockState = CursorLockMode.None;
