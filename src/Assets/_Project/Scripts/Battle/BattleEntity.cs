@@ -62,9 +62,12 @@ public class BattleEntity : MonoBehaviour
     protected virtual void Awake()
     {
         _animator = GetComponentInChildren<Animator>();
-        _animSignal = _animator != null ? _animator.GetComponent<BattleAnimationSignal>() : null;
-        if (_animator != null && _animSignal == null)
-            _animSignal = _animator.gameObject.AddComponent<BattleAnimationSignal>();
+        if (_animator != null)
+        {
+            _animSignal = _animator.GetComponent<BattleAnimationSignal>();
+            if (_animSignal == null)
+                _animSignal = _animator.gameObject.AddComponent<BattleAnimationSignal>();
+        }
 
         _passiveHandler = GetComponent<PassiveSkillHandler>();
         if (_passiveHandler == null)
