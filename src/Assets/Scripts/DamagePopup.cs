@@ -53,7 +53,7 @@ public class DamagePopup : MonoBehaviour
         while (elapsed < duration)
         {
             elapsed += Time.deltaTime;
-            float t = elapsed / duration;
+            float t = Mathf.Clamp01(elapsed / duration);
 
             float risePos = riseHeight * (1f - Mathf.Pow(1f - t, riseSpeed));
             transform.position = startPos + Vector3.up * risePos;

@@ -78,6 +78,7 @@ public class WeaponSelectMenuUI : MonoBehaviour
             opt.weaponModelObject?.SetActive(false);
         }
         if (enterButton)   enterButton.gameObject.SetActive(false);
+        if (enterButton)   enterButton.interactable = true;
         if (descriptionText) // сброс описания при открытии меню
             descriptionText.gameObject.SetActive(false);
 
@@ -136,6 +137,7 @@ public class WeaponSelectMenuUI : MonoBehaviour
     public void OnEnterDungeon()
     {
         if (_selected == null) return;
+        if (enterButton) enterButton.interactable = false;
         StartCoroutine(EnterSequence());
     }
 

@@ -103,7 +103,7 @@ public class UIOutline : MonoBehaviour
         {
             ApplyOutline(ComputeCurrentColor(), ComputeCurrentWidth(), force: false);
         }
-        else if (Application.isEditor && _image != null && _image.material != null && _image.material.shader.name == "UI/Outline")
+        else if (Application.isEditor && _image != null && _image.material != null && _image.material.shader.name == "UI/Outline" && _image.material.hideFlags == HideFlags.HideAndDontSave)
         {
             // В Editor: если материал уже был создан, используем его
             _instantiatedMaterial = _image.material;

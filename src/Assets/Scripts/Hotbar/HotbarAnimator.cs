@@ -14,7 +14,7 @@ public class HotbarAnimator : MonoBehaviour
     public void PlayDealAnimation(List<CardView> cards)
     {
         if (_activeAnimation != null)
-            StopCoroutine(_activeAnimation);
+            StopAllCoroutines();
         _activeAnimation = StartCoroutine(AnimateCards(cards));
     }
 

@@ -14,9 +14,9 @@ public class BossMusic : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        ambientMusicManager.gameObject.SetActive(false);
         if (other.TryGetComponent<ThirdPersonController>(out var player))
         {
+            ambientMusicManager.gameObject.SetActive(false);
             audioSource.clip = clip;
             audioSource.loop = true;
             audioSource.Play();
